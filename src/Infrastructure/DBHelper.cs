@@ -33,6 +33,7 @@ namespace LabelDesigner.Infrastructure
                 {
                     throw new System.Exception("未指定数据库连接参数！");
                 }
+                _connectString = strSet;
                 CloseSqlConn();
                 _conn = new System.Data.SqlClient.SqlConnection(strSet);
                 _conn.Open();
