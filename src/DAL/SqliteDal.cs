@@ -95,10 +95,12 @@ namespace LabelDesigner.DAL
             string selfCode = "";
             if (LabelXUserContext.Current.HasSelfCode)
                 selfCode = "a.SelfCode,";
+            // With a word index, the FirstWord condition is inserted at the {1} slot of both halves.
+            string firstWord = wordindex.Length > 0 ? " and a.FirstWord = {2}" : "";
 
             // {{0}} and {{1}} survive this Format as {0} and {1}, ready for the tenant and filter
-            // arguments passed to GetList.
-            string strSql = string.Format(@"select distinct * from ( select  a.Id,a.Code,a.Name,a.Specification,a.UnitName,a.SalePrice,a.VipPrice,a.MinPrice,a.DeductType,{0}a.DeductValue,a.IsDiscount,a.ShortName,a.Mnemonic,a.PurcPrice,a.PackFactor,a.UnitId,a.Status,a.IsStock,a.MeasureFlag from ItemMultcodes b  left join (select * from Items where TenantId = {{0}} ) a on b.ItemId = a.Id and b.TenantId=a.TenantId  where b.TenantId = {{0}} and b.Code Like {{1}}  union select  a.Id,a.Code,a.Name,a.Specification,a.UnitName,a.SalePrice,a.VipPrice,a.MinPrice,a.DeductType,{0}a.DeductValue,a.IsDiscount,a.ShortName,a.Mnemonic,a.PurcPrice,a.PackFactor,a.UnitId,a.Status,a.IsStock,a.MeasureFlag from Items a where a.TenantId = {{0}}  and (a.Code Like {{1}} or a.Name Like {{1}} or a.Mnemonic Like {{1}}) ) a order by a.Code asc", selfCode);
+            // arguments passed to GetList; {2} is the word index.
+            string strSql = string.Format(@"select distinct * from ( select  a.Id,a.Code,a.Name,a.Specification,a.UnitName,a.SalePrice,a.VipPrice,a.MinPrice,a.DeductType,{0}a.DeductValue,a.IsDiscount,a.ShortName,a.Mnemonic,a.PurcPrice,a.PackFactor,a.UnitId,a.Status,a.IsStock,a.MeasureFlag from ItemMultcodes b  left join (select * from Items where TenantId = {{0}} ) a on b.ItemId = a.Id and b.TenantId=a.TenantId  where b.TenantId = {{0}} and b.Code Like {{1}}{1}  union select  a.Id,a.Code,a.Name,a.Specification,a.UnitName,a.SalePrice,a.VipPrice,a.MinPrice,a.DeductType,{0}a.DeductValue,a.IsDiscount,a.ShortName,a.Mnemonic,a.PurcPrice,a.PackFactor,a.UnitId,a.Status,a.IsStock,a.MeasureFlag from Items a where a.TenantId = {{0}}  and (a.Code Like {{1}} or a.Name Like {{1}} or a.Mnemonic Like {{1}}){1} ) a order by a.Code asc", selfCode, firstWord);
 
             // One extra row is fetched beyond pageSize to learn whether another page follows. For
             // example, pageSize 20 and pageIndex 2 give limit 21 offset 40.
@@ -111,7 +113,6 @@ namespace LabelDesigner.DAL
             List<Item> item = new List<Item>();
             if (wordindex.Length > 0)
             {
-                strSql += " and a.FirstWord = {2}";
                 item = _sqlHelper.GetList<Item>(strSql + string.Format(pageStr, pageSize + 1, pageIndex * pageSize), tenantId, strfilter.Trim(), wordindex);
             }
             else
