@@ -36,18 +36,22 @@ namespace LabelDesigner.Infrastructure
             using (SQLiteCommand cmd = PrepareCommand(sql, args))
             using (SQLiteDataReader reader = cmd.ExecuteReader())
             {
+                PropertyInfo[] properties = new PropertyInfo[reader.FieldCount];
+                for (int i = 0; i < reader.FieldCount; i++)
+                {
+                    properties[i] = typeof(T).GetProperty(reader.GetName(i));
+                }
                 while (reader.Read())
                 {
                     T row = new T();
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
-                        PropertyInfo property = typeof(T).GetProperty(reader.GetName(i));
                         object value = reader.GetValue(i);
-                        if (property == null || value == DBNull.Value)
+                        if (properties[i] == null || value == DBNull.Value)
                         {
                             continue;
                         }
-                        property.SetValue(row, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+                        properties[i].SetValue(row, Convert.ChangeType(value, properties[i].PropertyType, CultureInfo.InvariantCulture));
                     }
                     list.Add(row);
                 }
