@@ -891,6 +891,7 @@ namespace LabelDesigner.Infrastructure
                             tx.Rollback();
                             return 0;
                         }
+                        cmd.Parameters.Clear();
                         continue;
                     }
                     #endregion
