@@ -79,13 +79,6 @@ namespace LabelDesigner.DAL
         /// </summary>
         public List<Item> GetItemQureyData(long tenantId, string strfilter, int pageIndex, int pageSize, ref bool hasNextPage)
         {
-            // Any non-empty filter restarts the search at the first page, whatever page was asked
-            // for.
-            if (!string.IsNullOrEmpty(strfilter)) {
-                // 有条件
-                pageIndex = 0;
-            }
-
             // 是否帅选字头
             var wordindex = GetWordIndex(ref strfilter);
             // 取生鲜编号

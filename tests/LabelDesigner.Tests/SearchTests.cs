@@ -37,7 +37,7 @@ namespace LabelDesigner.Tests
         }
 
         [Fact]
-        public void EmptyFilter_PagesByCode()
+        public void Search_PagesByCode()
         {
             for (int i = 1; i <= 5; i++)
             {
@@ -48,6 +48,8 @@ namespace LabelDesigner.Tests
             Assert.True(hasNextPage);
             Assert.Equal(new[] { "C5" }, Search("", 2, 2, out hasNextPage));
             Assert.False(hasNextPage);
+            Assert.Equal(new[] { "C3", "C4" }, Search("Item", 1, 2, out hasNextPage));
+            Assert.True(hasNextPage);
         }
 
         [Fact]
