@@ -793,8 +793,8 @@ namespace LabelDesigner.Infrastructure
         /// <summary>
         /// 执行多条SQL语句，实现数据库事务。
         /// </summary>
-        /// <param name="SQLStringList">SQL语句的哈希表（key为sql语句，value是该语句的SqlParameter[]）</param>
-        public static void ExecuteSqlTranWithIndentity(Hashtable SQLStringList)
+        /// <param name="SQLStringList">SQL语句的有序字典，如OrderedDictionary（key为sql语句，value是该语句的SqlParameter[]），按加入的顺序执行，后面的语句才能取到前面语句返回的主键</param>
+        public static void ExecuteSqlTranWithIndentity(IDictionary SQLStringList)
         {
             if (_conn.State != ConnectionState.Open)
             {
@@ -966,8 +966,8 @@ namespace LabelDesigner.Infrastructure
         /// <summary>
         /// 执行多条SQL语句，实现数据库事务。
         /// </summary>
-        /// <param name="SQLStringList">SQL语句的哈希表（key为sql语句，value是该语句的SqlParameter[]）</param>
-        public static int ExecuteSqlTran(Hashtable SQLStringList, IDbTransaction iTrans)
+        /// <param name="SQLStringList">SQL语句的有序字典，如OrderedDictionary（key为sql语句，value是该语句的SqlParameter[]），按加入的顺序执行，后面的语句才能取到前面语句返回的主键</param>
+        public static int ExecuteSqlTran(IDictionary SQLStringList, IDbTransaction iTrans)
         {
             try
             {
