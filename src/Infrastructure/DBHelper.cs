@@ -1551,8 +1551,8 @@ namespace LabelDesigner.Infrastructure
 
             SqlCommand cmd = new SqlCommand(strSql.ToString(), _conn);
             PrepareCommand(cmd, _conn, null, strSql.ToString(), cmdParms);
-            cmd.Parameters.Add(new SqlParameter("@start", (int)((start) + 1)));
-            cmd.Parameters.Add(new SqlParameter("@end", (int)((start) + limit)));
+            cmd.Parameters.Add(new SqlParameter("@start", start + 1));
+            cmd.Parameters.Add(new SqlParameter("@end", start + limit));
             DataSet dsDataTable = new DataSet();
             try
             {
@@ -1705,8 +1705,8 @@ namespace LabelDesigner.Infrastructure
 
             SqlCommand cmd = new SqlCommand(strSql.ToString(), _conn);
             PrepareCommand(cmd, _conn, null, strSql.ToString(), cmdParms);
-            cmd.Parameters.Add(new SqlParameter("@start", (int)((pageIndex - 1) * limit) + 1));
-            cmd.Parameters.Add(new SqlParameter("@end", (int)(pageIndex * limit)));
+            cmd.Parameters.Add(new SqlParameter("@start", (pageIndex - 1) * limit + 1));
+            cmd.Parameters.Add(new SqlParameter("@end", pageIndex * limit));
             DataSet dsDataTable = new DataSet();
             try
             {
