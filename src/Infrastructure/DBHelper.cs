@@ -158,20 +158,20 @@ namespace LabelDesigner.Infrastructure
             string strConnString = string.Empty;
             if (ServerPort.Trim().Equals("1433"))
             {
-                strConnString = "Data Source=" + ServerName.Trim().ToString()
-                                    + ";Initial Catalog=" + DbName.Trim().ToString()
-                                    + ";User ID=" + DbUser.Trim().ToString()
-                                    + ";Password=" + DbPass.Trim().ToString()
-                                    + ";Connect Timeout=5;Workstation ID= " + System.Net.Dns.GetHostName().Trim().ToString()
+                strConnString = "Data Source=" + ServerName.Trim()
+                                    + ";Initial Catalog=" + DbName.Trim()
+                                    + ";User ID=" + DbUser.Trim()
+                                    + ";Password=" + DbPass.Trim()
+                                    + ";Connect Timeout=5;Workstation ID= " + System.Net.Dns.GetHostName().Trim()
                                     + ";Application Name=" + AppId + "_branch; Pooling=False;";
             }
             else
             {
-                strConnString = "Data Source=" + ServerName.Trim().ToString() + "," + ServerPort.Trim().ToString()
-                                    + ";Initial Catalog=" + DbName.Trim().ToString()
-                                    + ";User ID=" + DbUser.Trim().ToString()
-                                    + ";Password=" + DbPass.Trim().ToString()
-                                    + ";Connect Timeout=5;Workstation ID= " + System.Net.Dns.GetHostName().Trim().ToString()
+                strConnString = "Data Source=" + ServerName.Trim() + "," + ServerPort.Trim()
+                                    + ";Initial Catalog=" + DbName.Trim()
+                                    + ";User ID=" + DbUser.Trim()
+                                    + ";Password=" + DbPass.Trim()
+                                    + ";Connect Timeout=5;Workstation ID= " + System.Net.Dns.GetHostName().Trim()
                                     + ";Application Name=" + AppId + "_branch; Pooling=False;";
             }
             return strConnString;
@@ -1678,7 +1678,7 @@ namespace LabelDesigner.Infrastructure
             strSql.Append(" from(");
             strSql.Append(sqlStr);
             strSql.Append(" ) t ");
-            strSql.Append("" + " select count(1) " + onlyTotalSql);
+            strSql.Append(" select count(1) " + onlyTotalSql);
             strSql.Append(" select * ");
             if (arrUserFunctions != null && arrUserFunctions.Count > 0)
             {
@@ -1698,7 +1698,7 @@ namespace LabelDesigner.Infrastructure
                 }
 
                 strSql.Remove(strSql.Length - 1, 1);
-                strSql.Append("" + onlyTotalSql);
+                strSql.Append(onlyTotalSql);
             }
             strSql.Append(" if object_id(N'tempdb.dbo.#tmpPagingDataTable" + desTableName + "',N'U') is not null ");
             strSql.Append("  drop table #tmpPagingDataTable" + desTableName);
