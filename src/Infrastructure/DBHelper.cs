@@ -760,7 +760,7 @@ namespace LabelDesigner.Infrastructure
         /// <param name="SQLStringList">SQL语句的哈希表（key为sql语句，value是该语句的SqlParameter[]）</param>
         public static int ExecuteSqlTran(Hashtable SQLStringList)
         {
-            int indentity = 0;
+            int count = 0;
             if (_conn.State != ConnectionState.Open)
             {
                 _conn.Open();
@@ -775,7 +775,7 @@ namespace LabelDesigner.Infrastructure
                     SqlParameter[] cmdParms = (SqlParameter[])myDE.Value;
 
                     PrepareCommand(cmd, _conn, tx, cmdText, cmdParms);
-                    indentity += cmd.ExecuteNonQuery();
+                    count += cmd.ExecuteNonQuery();
 
                     cmd.Parameters.Clear();
                 }
@@ -787,7 +787,7 @@ namespace LabelDesigner.Infrastructure
                 throw new Exception(e.Message);
             }
 
-            return indentity;
+            return count;
         }
 
         /// <summary>
@@ -859,7 +859,7 @@ namespace LabelDesigner.Infrastructure
             SqlCommand cmd = new SqlCommand();
             try
             {
-                int indentity = 0;
+                int count = 0;
                 foreach (var item in SQLStringList)
                 {
                     string cmdText = item.CommandText;
@@ -898,7 +898,7 @@ namespace LabelDesigner.Infrastructure
 
                     #region "处理非count带影响行数的判断"
                     int result = cmd.ExecuteNonQuery();
-                    indentity += result;
+                    count += result;
                     if (item.EffentNextType == EffentNextType.ExcuteEffectRows && result == 0)
                     {
                         tx.Rollback();
@@ -909,7 +909,7 @@ namespace LabelDesigner.Infrastructure
 
                 }
                 tx.Commit();
-                return indentity;
+                return count;
             }
             catch (Exception e)
             {
