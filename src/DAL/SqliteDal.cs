@@ -103,28 +103,28 @@ namespace LabelDesigner.DAL
             if (pluFreshNo.Length <= 0)
                 strfilter = "%" + strfilter.Trim() + "%";
 
-            List<Item> item = new List<Item>();
+            List<Item> items;
             if (wordindex.Length > 0)
             {
-                item = _sqlHelper.GetList<Item>(strSql + string.Format(pageStr, pageSize + 1, pageIndex * pageSize), tenantId, strfilter.Trim(), wordindex);
+                items = _sqlHelper.GetList<Item>(strSql + string.Format(pageStr, pageSize + 1, pageIndex * pageSize), tenantId, strfilter.Trim(), wordindex);
             }
             else
             {
-                item = _sqlHelper.GetList<Item>(strSql + string.Format(pageStr, pageSize + 1, pageIndex * pageSize), tenantId, strfilter.Trim());
+                items = _sqlHelper.GetList<Item>(strSql + string.Format(pageStr, pageSize + 1, pageIndex * pageSize), tenantId, strfilter.Trim());
             }
 
             // The extra row only signals a next page, so it is dropped before returning.
-            if (item.Count > pageSize)
+            if (items.Count > pageSize)
             {
                 hasNextPage = true;
-                item.RemoveAt(item.Count - 1);
+                items.RemoveAt(items.Count - 1);
             }
             else
             {
                 hasNextPage = false;
             }
 
-            return item;
+            return items;
         }
 
         /// <summary>
