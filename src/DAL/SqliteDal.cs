@@ -156,7 +156,7 @@ namespace LabelDesigner.DAL
             if (string.IsNullOrEmpty(str))
                 return "";
 
-            string indexstr = "";
+            string freshNo = "";
             // 有开始标示
             if (str.IndexOf(',') >= 0)
             {
@@ -165,10 +165,10 @@ namespace LabelDesigner.DAL
                 {
                     str = strs[1];
                 }
-                indexstr = strs[0];
+                freshNo = strs[0];
             }
 
-            return indexstr;
+            return freshNo;
         }
 
         #endregion 商品
