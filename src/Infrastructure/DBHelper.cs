@@ -195,18 +195,18 @@ namespace LabelDesigner.Infrastructure
                 {
                     throw new System.Exception("未指定数据库连接参数！");
                 }
-                var sharesConnection = new SqlConnection(strSet);
-                if (sharesConnection.State == System.Data.ConnectionState.Open)
+                var testConnection = new SqlConnection(strSet);
+                if (testConnection.State == System.Data.ConnectionState.Open)
                 {
-                    sharesConnection.Dispose();
+                    testConnection.Dispose();
                 }
-                sharesConnection.Open();
+                testConnection.Open();
                 bool blnCheck = false;
-                if (sharesConnection.State == System.Data.ConnectionState.Open)
+                if (testConnection.State == System.Data.ConnectionState.Open)
                 {
                     blnCheck = true;
                 }
-                sharesConnection.Close();
+                testConnection.Close();
                 return blnCheck;
             }
             catch (System.Exception exp)
