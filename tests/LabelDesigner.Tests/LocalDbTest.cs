@@ -32,7 +32,6 @@ namespace LabelDesigner.Tests
 
         public void Dispose()
         {
-            LabelXUserContext.Current.HasSelfCode = false;
             File.Delete(_dbFile);
         }
     }
